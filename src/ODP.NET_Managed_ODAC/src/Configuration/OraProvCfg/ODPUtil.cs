@@ -177,8 +177,12 @@ namespace odp.net.config
                     {
                         // The "set" and "unset" values are case sensitive.
                         // All other values are case insenstive.
+                        // The path values keep their case too: file names can be case sensitive.
                         if (optionValue.Equals(SET) ||
-                            optionValue.Equals(UNSET))
+                            optionValue.Equals(UNSET) ||
+                            optionValue.Equals(PROVIDER_PATH) ||
+                            optionValue.Equals(CONFIG_FILE_PATH) ||
+                            optionValue.Equals(LOG))
                             m_paramList[optionValue] = CommandLine[switchName].Trim();
                         else
                             m_paramList[optionValue] = CommandLine[switchName].Trim().ToLower();

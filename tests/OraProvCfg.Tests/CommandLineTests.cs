@@ -1,0 +1,62 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace OraProvCfg.Tests
+{
+    public class CommandLineTests
+    {
+        [Fact]
+        public void NoArgumentsAndAnInvalidParameterPrintTheHelp()
+        {
+            using (Sandbox box = new Sandbox())
+            {
+                string help = box.Run();
+                Assert.Contains("Configuration Utility for .NET Framework 4 : Release 4.", help);
+                Assert.Contains("OraProvCfg  /action:<action>", help);
+
+                string invalid = box.Run("/action:config", "/bogus:1");
+                Assert.StartsWith("Invalid parameter: bogus", invalid);
+                Assert.Contains("OraProvCfg  /action:<action>", invalid);
+            }
+        }
+
+        [Fact]
+        public void LogWritesTheLinesThatTheConsoleShows()
+        {
+            using (Sandbox box = new Sandbox())
+            {
+                string config = box.Write("App/Web.config", ConfigFileTests.UnmanagedConfig);
+                string log = box.PathOf("Logs/Run.txt");
+                Directory.CreateDirectory(Path.GetDirectoryName(log));
+
+                string console = box.Run("/action:unconfig", "/product:odp", "/frameworkversion:v4.0.30319",
+                                         "/configfile:" + config, "/log:" + log);
+
+                string[] shown = console.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0).ToArray();
+                string[] logged = File.ReadAllText(log).Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0).ToArray();
+                Assert.Contains("INFO: Oracle.DataAccess.Dll Provider Factory entry removed!", shown);
+                Assert.Equal(shown, logged);
+            }
+        }
+
+        [Fact]
+        public void CheckedValuesAreRefusedWithTheirMessage()
+        {
+            using (Sandbox box = new Sandbox())
+            {
+                string config = box.Write("App/App.config", "<configuration />");
+                string[] job = { "/action:config", "/product:odpm", "/frameworkversion:v4.0.30319",
+                                 "/productversion:4.122.19.1", "/configfile:" + config };
+
+                Assert.Contains("ERROR: <updateonly> can have only 'true' or 'false' value.",
+                                box.Run(job.Concat(new[] { "/updateonly:maybe" }).ToArray()));
+                Assert.Contains("ERROR: <allowUNCPath> can have only 'true' or 'false' value.",
+                                box.Run(job.Concat(new[] { "/allowUNCPath:sometimes" }).ToArray()));
+                Assert.Contains("ERROR: Provide either <productversion> or <providerpath>.",
+                                box.Run(job.Concat(new[] { "/providerpath:/nowhere/Oracle.DataAccess.dll" }).ToArray()));
+                Assert.Equal("<configuration />", File.ReadAllText(config));
+            }
+        }
+    }
+}
