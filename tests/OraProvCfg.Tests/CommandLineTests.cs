@@ -50,11 +50,11 @@ namespace OraProvCfg.Tests
                                  "/productversion:4.122.19.1", "/configfile:" + config };
 
                 Assert.Contains("ERROR: <updateonly> can have only 'true' or 'false' value.",
-                                box.Run(job.Concat(new[] { "/updateonly:maybe" }).ToArray()));
+                                box.Run(job, "/updateonly:maybe"));
                 Assert.Contains("ERROR: <allowUNCPath> can have only 'true' or 'false' value.",
-                                box.Run(job.Concat(new[] { "/allowUNCPath:sometimes" }).ToArray()));
+                                box.Run(job, "/allowUNCPath:sometimes"));
                 Assert.Contains("ERROR: Provide either <productversion> or <providerpath>.",
-                                box.Run(job.Concat(new[] { "/providerpath:/nowhere/Oracle.DataAccess.dll" }).ToArray()));
+                                box.Run(job, "/providerpath:/nowhere/Oracle.DataAccess.dll"));
                 Assert.Equal("<configuration />", File.ReadAllText(config));
             }
         }

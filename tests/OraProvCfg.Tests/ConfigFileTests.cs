@@ -22,14 +22,10 @@ namespace OraProvCfg.Tests
   </system.data>
 </configuration>";
 
-        private static string[] Odpm(string config, params string[] more)
+        private static string[] Odpm(string config)
         {
-            string[] job = { "/action:config", "/product:odpm", "/frameworkversion:v4.0.30319",
-                             "/productversion:4.122.19.1", "/configfile:" + config };
-            string[] args = new string[job.Length + more.Length];
-            job.CopyTo(args, 0);
-            more.CopyTo(args, job.Length);
-            return args;
+            return new[] { "/action:config", "/product:odpm", "/frameworkversion:v4.0.30319",
+                           "/productversion:4.122.19.1", "/configfile:" + config };
         }
 
         [Fact]
@@ -39,8 +35,8 @@ namespace OraProvCfg.Tests
             {
                 string config = box.Write("MyApp/App.config", "<configuration>\r\n</configuration>");
 
-                box.Run(Odpm(config, @"/set:distributedTransaction\omtsreco_port:2040",
-                                     @"/set:settings\TNS_ADMIN:C:\oracle\network\admin"));
+                box.Run(Odpm(config), @"/set:distributedTransaction\omtsreco_port:2040",
+                                        @"/set:settings\TNS_ADMIN:C:\oracle\network\admin");
 
                 XmlDocument doc = box.Xml("MyApp/App.config");
                 XmlElement section = (XmlElement)doc.SelectSingleNode("/configuration/configSections/section[@name='oracle.manageddataaccess.client']");
@@ -51,7 +47,7 @@ namespace OraProvCfg.Tests
                 Assert.NotNull(doc.SelectSingleNode(version + "distributedTransaction/setting[@name='omtsreco_port' and @value='2040']"));
                 Assert.NotNull(doc.SelectSingleNode(version + @"settings/setting[@name='TNS_ADMIN' and @value='C:\oracle\network\admin']"));
 
-                box.Run(Odpm(config, @"/unset:distributedTransaction\omtsreco_port"));
+                box.Run(Odpm(config), @"/unset:distributedTransaction\omtsreco_port");
 
                 doc = box.Xml("MyApp/App.config");
                 Assert.Null(doc.SelectSingleNode(version + "distributedTransaction/setting"));
@@ -65,9 +61,9 @@ namespace OraProvCfg.Tests
             using (Sandbox box = new Sandbox())
             {
                 string config = box.Write("App/App.config", "<configuration />");
-                box.Run(Odpm(config, @"/set:settings\FetchSize:100"));
+                box.Run(Odpm(config), @"/set:settings\FetchSize:100");
 
-                string output = box.Run(Odpm(config, "/updateonly", @"/set:settings\FetchSize:200", @"/set:settings\StatementCacheSize:10"));
+                string output = box.Run(Odpm(config), "/updateonly", @"/set:settings\FetchSize:200", @"/set:settings\StatementCacheSize:10");
 
                 XmlDocument doc = box.Xml("App/App.config");
                 Assert.DoesNotContain("ERROR", output);

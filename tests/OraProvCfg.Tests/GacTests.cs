@@ -88,7 +88,7 @@ namespace OraProvCfg.Tests
                 string config = box.Write("App/Web.config", ConfigFileTests.UnmanagedConfig);
                 string[] unconfig = { "/action:unconfig", "/product:odp", "/frameworkversion:v4.0.30319", "/configfile:" + config };
 
-                box.Run(unconfig[0], unconfig[1], unconfig[2], unconfig[3], "/productversion:4.122.19.1");
+                box.Run(unconfig, "/productversion:4.122.19.1");
 
                 XmlDocument doc = box.Xml("App/Web.config");
                 string text = doc.OuterXml;
@@ -102,7 +102,7 @@ namespace OraProvCfg.Tests
                 // a name alone removes every version; then nothing is left to fall back to
                 box.Run("/action:ungac", "/providerpath:Oracle.DataAccess");
                 Assert.Empty(List(box, "Oracle.DataAccess"));
-                box.Run(unconfig[0], unconfig[1], unconfig[2], unconfig[3], "/productversion:4.121.2.0");
+                box.Run(unconfig, "/productversion:4.121.2.0");
 
                 text = File.ReadAllText(config);
                 Assert.DoesNotContain("Oracle.DataAccess", text);

@@ -2786,7 +2786,7 @@ namespace odp.net.config
             {
 				strInstallPath =
 					(string)Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\.NETFramework").GetValue(@"InstallRoot");
-				configFilePath = strInstallPath + frameworkversion + @"\CONFIG\machine.config";
+				configFilePath = Path.Combine(strInstallPath + frameworkversion, "CONFIG", "machine.config");
             }
             docData= new XmlDocument();
 
@@ -2819,7 +2819,7 @@ namespace odp.net.config
 		{
 			string strInstallPath;
 			strInstallPath = (string) Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\.NETFramework").GetValue(@"InstallRoot");
-			grpProviderFilePath = strInstallPath + frameworkversion + @"\ASP.NETWebAdminFiles\App_Data\GroupedProviders.xml";
+			grpProviderFilePath = Path.Combine(strInstallPath + frameworkversion, "ASP.NETWebAdminFiles", "App_Data", "GroupedProviders.xml");
 
 			if (!File.Exists(grpProviderFilePath))
 			{
@@ -2847,7 +2847,7 @@ namespace odp.net.config
         {
             string strInstallPath =
                 (string)Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\.NETFramework").GetValue(@"InstallRoot");
-            configFilePath = strInstallPath + frameworkversion + @"\CONFIG" + @"\web_" + level.ToString().ToLower() + "trust.config";
+            configFilePath = Path.Combine(strInstallPath + frameworkversion, "CONFIG", "web_" + level.ToString().ToLower() + "trust.config");
 
             if (!File.Exists(configFilePath))
             {
