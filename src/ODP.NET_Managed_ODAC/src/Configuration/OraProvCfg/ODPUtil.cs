@@ -363,7 +363,7 @@ namespace odp.net.config
         static private void Initialise_Extprocpath()
         {
             // Assuming OraProvCfg is located at the same directory as ODP.NET assemblies
-            extproc_path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase.Replace("file:///", ""));
+            extproc_path = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
             for (int i = 0; i < extprocPath.Length; i++)
             {
                 extproc_path = Path.Combine(extproc_path, extprocPath[i]);                
@@ -545,7 +545,7 @@ namespace odp.net.config
 			    }
 
 			    string fxVersion = Environment.Version.Major.ToString();
-			    string strPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase.Replace("file:///", ""));
+			    string strPath = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
 			    string strFullPath = strPath;
 
 				    // ODP.NET.DLL will always be in the Basedir-instant-.NET
@@ -582,7 +582,7 @@ namespace odp.net.config
 			    string publicKeyToken = 
 				    BitConverter.ToString(assemblyODP.GetPublicKeyToken()).Replace("-", "");
 			    string version = assemblyODP.Version.ToString();
-			    string codeBase = assemblyODP.CodeBase.Replace("file:///", "");
+			    string codeBase = new Uri(assemblyODP.CodeBase).LocalPath;
 
 			    CreateBindConfigForAssembly(docData, assemblyBindingNode, assemblyODP.Name, 
 										    publicKeyToken, version, codeBase);
@@ -621,7 +621,7 @@ namespace odp.net.config
 			    publicKeyToken = 
 				    BitConverter.ToString(assemblyODE.GetPublicKeyToken()).Replace("-", "");
 			    version = assemblyODE.Version.ToString();
-			    codeBase = assemblyODE.CodeBase.Replace("file:///", "");
+			    codeBase = new Uri(assemblyODE.CodeBase).LocalPath;
 
 			    CreateBindConfigForAssembly(docData, assemblyBindingNode, assemblyODE.Name, 
 										    publicKeyToken, version, codeBase);
