@@ -45,6 +45,29 @@ namespace OraProvCfg.Tests
         }
 
         [Fact]
+        public void UnconfigOfAVersionPutsBackTheHighestOtherOracleWebInTheGac()
+        {
+            using (Sandbox box = new Sandbox())
+            {
+                box.Framework();
+                GacTests.Install(box, "Oracle.Web", "4.121.2.0", "4.122.19.1");
+                string webConfig = box.Write("Site/Web.config",
+                    "<configuration><system.web><membership><providers><add name=\"Other\" type=\"Other.Provider, Other\" />" +
+                    "</providers></membership></system.web></configuration>");
+                string oracle = "//membership/providers/add[@name='OracleMembershipProvider']";
+
+                AspNet(box, "config", "membership", "/productversion:4.122.19.1", "/configfile:" + webConfig);
+                Assert.Contains("Oracle.Web, Version=4.122.19.1,", ((XmlElement)box.Xml(webConfig).SelectSingleNode(oracle)).GetAttribute("type"));
+
+                AspNet(box, "unconfig", "membership", "/productversion:4.122.19.1", "/configfile:" + webConfig);
+
+                XmlDocument doc = box.Xml(webConfig);
+                Assert.Contains("Oracle.Web, Version=4.121.2.0,", ((XmlElement)doc.SelectSingleNode(oracle)).GetAttribute("type"));
+                Assert.NotNull(doc.SelectSingleNode("//membership/providers/add[@name='Other']"));
+            }
+        }
+
+        [Fact]
         public void AllSixGoIntoMachineConfigAndARepeatedOrUnknownFeatureIsRefused()
         {
             using (Sandbox box = new Sandbox())

@@ -23,25 +23,34 @@ namespace OraProvCfg.Tests
             return Tool.GetType(type).GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, args);
         }
 
+        // ODPReg reads MONO_GAC_PREFIX of this process, which tests of other classes may run beside
+        private static readonly object GacPrefix = new object();
+
         // Installs through ODPReg, behind the publisher check that OraProvCfg /action:gac applies
-        internal static void Install(Sandbox box, params string[] versions)
+        internal static void Install(Sandbox box, string name, params string[] versions)
         {
-            Environment.SetEnvironmentVariable("MONO_GAC_PREFIX", box.Dir);
-            foreach (string version in versions)
-                Assert.Equal(0, Call("ODPReg.RegUtility", "RegFile", StandIn("Oracle.DataAccess", version)));
+            lock (GacPrefix)
+            {
+                Environment.SetEnvironmentVariable("MONO_GAC_PREFIX", box.Dir);
+                foreach (string version in versions)
+                    Assert.Equal(0, Call("ODPReg.RegUtility", "RegFile", StandIn(name, version)));
+            }
         }
 
         private static List<string> List(Sandbox box, string name)
         {
-            Environment.SetEnvironmentVariable("MONO_GAC_PREFIX", box.Dir);
-            IEnumerator gac = (IEnumerator)Activator.CreateInstance(Tool.GetType("ODPReg.GacEnumerator"),
-                BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { name }, null);
-            object all = Enum.Parse(Tool.GetType("ODPReg.AssemblyNameDisplayFlags"), "ALL");
-            List<string> names = new List<string>();
-            while (gac.MoveNext())
-                names.Add((string)Call("ODPReg.Fusion", "GetDisplayName", gac.Current, all));
-            names.Sort();
-            return names;
+            lock (GacPrefix)
+            {
+                Environment.SetEnvironmentVariable("MONO_GAC_PREFIX", box.Dir);
+                IEnumerator gac = (IEnumerator)Activator.CreateInstance(Tool.GetType("ODPReg.GacEnumerator"),
+                    BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { name }, null);
+                object all = Enum.Parse(Tool.GetType("ODPReg.AssemblyNameDisplayFlags"), "ALL");
+                List<string> names = new List<string>();
+                while (gac.MoveNext())
+                    names.Add((string)Call("ODPReg.Fusion", "GetDisplayName", gac.Current, all));
+                names.Sort();
+                return names;
+            }
         }
 
         [Fact]
@@ -63,7 +72,7 @@ namespace OraProvCfg.Tests
         {
             using (Sandbox box = new Sandbox())
             {
-                Install(box, "4.121.2.0", "4.122.19.1");
+                Install(box, "Oracle.DataAccess", "4.121.2.0", "4.122.19.1");
                 List<string> both = List(box, "oracle.dataaccess");
                 Assert.Equal(2, both.Count);
                 Assert.StartsWith("Oracle.DataAccess, Version=4.121.2.0, Culture=neutral, PublicKeyToken=", both[0]);
@@ -76,6 +85,10 @@ namespace OraProvCfg.Tests
                 string again = box.Run("/action:ungac", "/providerpath:Oracle.DataAccess, Version=4.122.19.1");
                 Assert.StartsWith("ERROR: ", again);
                 Assert.DoesNotContain("Usage:", again);
+
+                // the path of an assembly file stands for that file's assembly
+                box.Run("/action:ungac", "/providerpath:" + StandIn("Oracle.DataAccess", "4.121.2.0"));
+                Assert.Empty(List(box, "Oracle.DataAccess"));
             }
         }
 
@@ -84,7 +97,7 @@ namespace OraProvCfg.Tests
         {
             using (Sandbox box = new Sandbox())
             {
-                Install(box, "4.121.2.0", "4.122.19.1");
+                Install(box, "Oracle.DataAccess", "4.121.2.0", "4.122.19.1");
                 string config = box.Write("App/Web.config", ConfigFileTests.UnmanagedConfig);
                 string[] unconfig = { "/action:unconfig", "/product:odp", "/frameworkversion:v4.0.30319", "/configfile:" + config };
 
