@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 
 namespace odp.net.config
@@ -16,9 +15,9 @@ namespace odp.net.config
                 m_writer = new StreamWriter(LogfileName, true);
 
             m_writer.Write(text);
-            m_writer.Flush();
         }
 
+        // Main calls it last, whether or not /log was given
         static public void Dispose()
         {
             if (m_writer != null)
