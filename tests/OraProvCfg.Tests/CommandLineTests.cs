@@ -41,6 +41,35 @@ namespace OraProvCfg.Tests
         }
 
         [Fact]
+        public void MissingOrIllegalParametersAreRefused()
+        {
+            using (Sandbox box = new Sandbox())
+            {
+                Assert.StartsWith("ERROR: Parameter <action> missing.", box.Run("/product:odp"));
+                Assert.StartsWith("ERROR: Not all parameters provided.", box.Run("/action:ungac"));
+                Assert.StartsWith("ERROR: Illegal parameter(s) specified", box.Run("/action:ungac", "/providerpath:Oracle.DataAccess", "/product:odp"));
+                Assert.Contains("ERROR: This OraProvCfg supports .NET framework version 2 or higher",
+                                box.Run("/action:config", "/product:odp", "/frameworkversion:v1.1.4322", "/productversion:4.122.19.1"));
+            }
+        }
+
+        [Fact]
+        public void AProviderPathMustBeAnAbsolutePathOfAnExistingFile()
+        {
+            using (Sandbox box = new Sandbox())
+            {
+                string standIn = GacTests.StandIn("Oracle.DataAccess", "4.122.19.1");
+                string relative = "standin.dll";
+                File.Copy(standIn, box.PathOf(relative));
+
+                Assert.StartsWith("ERROR: providerpath must be an absolute file path.", box.Run("/action:gac", "/providerpath:" + relative));
+                Assert.StartsWith("ERROR: Invalid provider assembly specified.",
+                                  box.Run("/action:gac", "/providerpath:" + relative, "/allowRelativePath:true"));
+                Assert.StartsWith("ERROR: File not found: " + box.PathOf("missing.dll"), box.Run("/action:gac", "/providerpath:" + box.PathOf("missing.dll")));
+            }
+        }
+
+        [Fact]
         public void CheckedValuesAreRefusedWithTheirMessage()
         {
             using (Sandbox box = new Sandbox())

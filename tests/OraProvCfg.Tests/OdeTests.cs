@@ -31,6 +31,8 @@ namespace OraProvCfg.Tests
                 string exe = OracleHome(box);
                 string extproc = box.PathOf("home/bin/extproc.exe.config");
 
+                // a second run replaces the entries of the first
+                box.RunIn(box.PathOf("elsewhere"), exe, "/action:config", "/product:ode");
                 box.RunIn(box.PathOf("elsewhere"), exe, "/action:config", "/product:ode");
 
                 XmlDocument doc = box.Xml(extproc);
