@@ -204,9 +204,8 @@ static void gac_root(char *out, size_t size)
     }
 }
 
-/* Calls found(dir, name folder, version folder, identity, data) for each GAC entry that matches want */
-static void scan_gac(const Ident *want, void (*found)(const char *, const char *, const char *, const Ident *, void *),
-                     void *data)
+/* Calls found(name folder, version folder, identity, data) for each GAC entry that matches want */
+static void scan_gac(const Ident *want, void (*found)(const char *, const char *, const Ident *, void *), void *data)
 {
     char root[4096], dir[8192];
     gac_root(root, sizeof root);
@@ -235,7 +234,7 @@ static void scan_gac(const Ident *want, void (*found)(const char *, const char *
             if ((!*want->version || !strcmp(want->version, have.version))
                 && (!*want->culture || !strcasecmp(want->culture, have.culture))
                 && (!*want->token || !strcasecmp(want->token, have.token)))
-                found(dir, n->d_name, v->d_name, &have, data);
+                found(dir, v->d_name, &have, data);
         }
         closedir(versions);
     }
@@ -293,7 +292,7 @@ static HRESULT GetNextAssembly(Object *self, void *reserved, Object **out, uint3
 
 static void *enum_vtbl[] = {QueryInterface, AddRef, Release, GetNextAssembly};
 
-static void list_entry(const char *dir, const char *name, const char *version, const Ident *id, void *data)
+static void list_entry(const char *dir, const char *version, const Ident *id, void *data)
 {
     Object *self = data;
     char display[1024];
@@ -314,7 +313,7 @@ HRESULT CreateAssemblyEnum(Object **out, void *reserved, Object *name, uint32_t 
 
 /* IAssemblyCache */
 
-static void remove_entry(const char *dir, const char *name, const char *version, const Ident *id, void *data)
+static void remove_entry(const char *dir, const char *version, const Ident *id, void *data)
 {
     char path[8192];
     snprintf(path, sizeof path, "%s/%s", dir, version);
