@@ -104,6 +104,7 @@ namespace OraProvCfg.Tests
 
                 Odp(box, "config", "/component:oraclepermission", "/productversion:4.121.2.0");
                 Odp(box, "config", "/component:oraclepermission", "/productversion:4.122.19.1");
+                box.Run("/action:config", "/product:odpm", "/component:oraclepermission", "/frameworkversion:v4.0.30319", "/productversion:4.122.19.1");
 
                 foreach (string level in new[] { "high", "medium" })
                 {
@@ -114,8 +115,12 @@ namespace OraProvCfg.Tests
 
                 Odp(box, "unconfig", "/component:oraclepermission");
 
-                Assert.DoesNotContain("OraclePermission", File.ReadAllText(config + "web_hightrust.config"));
-                Assert.DoesNotContain("OraclePermission", File.ReadAllText(config + "web_mediumtrust.config"));
+                foreach (string level in new[] { "high", "medium" })
+                {
+                    string text = File.ReadAllText(config + "web_" + level + "trust.config");
+                    Assert.DoesNotContain("Oracle.DataAccess.Client.OraclePermission", text);
+                    Assert.Contains("Oracle.ManagedDataAccess.Client.OraclePermission", text);
+                }
             }
         }
     }

@@ -2989,10 +2989,12 @@ namespace odp.net.config
                         foreach (XmlNode iter in aspNetNode.SelectNodes("//IPermission"))
                         {
                             if (iter.Attributes["class"].Value.Contains(orclPermFullName))
+                            {
                                 bChildNodeRemoved = RemoveChildNodeFromParent(aspNetNode, iter);
 
-                            if (!bChildNodeRemoved)
-                                break;
+                                if (!bChildNodeRemoved)
+                                    break;
+                            }
                         }
                     }
                 }
