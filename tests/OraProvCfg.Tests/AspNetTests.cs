@@ -33,13 +33,17 @@ namespace OraProvCfg.Tests
                 Assert.Equal("OraAspNetConString", membership.GetAttribute("connectionStringName"));
                 Assert.NotNull(doc.SelectSingleNode("/configuration/system.web/profile/providers/add[@name='OracleProfileProvider']"));
                 Assert.Null(doc.SelectSingleNode("//roleManager"));
-                Assert.NotNull(doc.SelectSingleNode("/configuration/connectionStrings/add[@name='OraAspNetConString']"));
                 Assert.NotNull(box.Xml(framework + Grouped).SelectSingleNode(OracleGroup + "/MembershipProvider[@name='OracleMembershipProvider']"));
 
-                AspNet(box, "unconfig", "membership|profile", "/configfile:" + webConfig);
+                AspNet(box, "config", "membership|profile", "/productversion:4.122.19.1", "/configfile:" + webConfig);
+                Assert.Equal(1, box.Xml(webConfig).SelectNodes("/configuration/connectionStrings/add[@name='OraAspNetConString']").Count);
+
+                AspNet(box, "unconfig", "all", "/configfile:" + webConfig);
 
                 doc = box.Xml(webConfig);
-                Assert.Null(doc.SelectSingleNode("//providers"));
+                Assert.Null(doc.SelectSingleNode("//providers/add"));
+                Assert.Null(doc.SelectSingleNode("//membership"));
+                Assert.Null(doc.SelectSingleNode("//connectionStrings/add"));
                 Assert.Null(box.Xml(framework + Grouped).SelectSingleNode(OracleGroup));
             }
         }

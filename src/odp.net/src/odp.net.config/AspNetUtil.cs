@@ -611,7 +611,7 @@ namespace odp.net.config
                         docData.Save(configPath);
                     }
                     string strexpath = string.Format("add[@name=\"{0}\"]", aspnetConnectionStringName);
-                    XmlNode sessStateNode = docData.ChildNodes[0];
+                    XmlNode sessStateNode = docData.DocumentElement;
                     string connStrXPath = "/*[local-name() = 'connectionStrings']/" + strexpath;
                     XmlElement conStringsElement = (XmlElement)sessStateNode.SelectSingleNode("//*[local-name() = 'connectionStrings']/" + strexpath);
 
