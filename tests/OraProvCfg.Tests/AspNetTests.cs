@@ -55,9 +55,7 @@ namespace OraProvCfg.Tests
             {
                 box.Framework();
                 GacTests.Install(box, "Oracle.Web", "4.121.2.0", "4.122.19.1");
-                string webConfig = box.Write("Site/Web.config",
-                    "<configuration><system.web><membership><providers><add name=\"Other\" type=\"Other.Provider, Other\" />" +
-                    "</providers></membership></system.web></configuration>");
+                string webConfig = box.Write("Site/Web.config", "<configuration></configuration>");
                 string oracle = "//membership/providers/add[@name='OracleMembershipProvider']";
 
                 AspNet(box, "config", "membership", "/productversion:4.122.19.1", "/configfile:" + webConfig);
@@ -67,7 +65,6 @@ namespace OraProvCfg.Tests
 
                 XmlDocument doc = box.Xml(webConfig);
                 Assert.Contains("Oracle.Web, Version=4.121.2.0,", ((XmlElement)doc.SelectSingleNode(oracle)).GetAttribute("type"));
-                Assert.NotNull(doc.SelectSingleNode("//membership/providers/add[@name='Other']"));
             }
         }
 

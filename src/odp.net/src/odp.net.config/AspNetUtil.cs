@@ -449,7 +449,7 @@ namespace odp.net.config
                                 //remove parent nodes if empty
                                 XmlNode sNode = providersNode;
                                 XmlNode pnode;
-                                while (string.IsNullOrEmpty(sNode.InnerXml) && sNode != webServer)
+                                while (strmaxoraWebversion == null && string.IsNullOrEmpty(sNode.InnerXml) && sNode != webServer)
                                 {
                                     pnode = sNode.ParentNode;
                                     pnode.RemoveChild(sNode);
