@@ -33,6 +33,7 @@ namespace OraProvCfg.Tests
                 Assert.Equal("OraAspNetConString", membership.GetAttribute("connectionStringName"));
                 Assert.NotNull(doc.SelectSingleNode("/configuration/system.web/profile/providers/add[@name='OracleProfileProvider']"));
                 Assert.Null(doc.SelectSingleNode("//roleManager"));
+                Assert.NotNull(doc.SelectSingleNode("/configuration/connectionStrings/add[@name='OraAspNetConString']"));
                 Assert.NotNull(box.Xml(framework + Grouped).SelectSingleNode(OracleGroup + "/MembershipProvider[@name='OracleMembershipProvider']"));
 
                 AspNet(box, "config", "membership|profile", "/productversion:4.122.19.1", "/configfile:" + webConfig);
