@@ -70,6 +70,28 @@ namespace OraProvCfg.Tests
         }
 
         [Fact]
+        public void UpdateOnlyRewritesJustTheEntriesThatAreThere()
+        {
+            using (Sandbox box = new Sandbox())
+            {
+                string machineConfig = box.Framework() + "CONFIG/machine.config";
+                File.WriteAllText(machineConfig,
+                    "<configuration><configSections>" +
+                    "<section name=\"oracle.dataaccess.client\" type=\"System.Data.Common.DbProviderConfigurationHandler, System.Data, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089\" />" +
+                    "</configSections><system.data><DbProviderFactories>" +
+                    "<add name=\"ODP.NET\" invariant=\"Oracle.DataAccess.Client\" description=\"ODP.NET\" type=\"Oracle.DataAccess.Client.OracleClientFactory, Oracle.DataAccess, Version=4.121.2.0, Culture=neutral, PublicKeyToken=89b483f429c47342\" />" +
+                    "</DbProviderFactories></system.data></configuration>");
+
+                Odp(box, "config", "/productversion:4.122.19.1", "/updateonly:true");
+
+                XmlDocument doc = box.Xml(machineConfig);
+                Assert.NotNull(doc.SelectSingleNode(Section));
+                Assert.Null(doc.SelectSingleNode(Custom));
+                Assert.Contains("Version=4.122.19.1", TypeOf(doc, Factory));
+            }
+        }
+
+        [Fact]
         public void InternalCleanUpRemovesThePre4EntriesAndKeepsThe4Ones()
         {
             using (Sandbox box = new Sandbox())

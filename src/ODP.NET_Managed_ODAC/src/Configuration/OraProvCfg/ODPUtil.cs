@@ -3365,10 +3365,6 @@ namespace odp.net.config
                 if (odpClientInvariant == "Oracle.DataAccess.Client")
                 {
                     bSuccessDefault = RemoveConfigSectionEntries(docData, odpClientDefault);
-                    if (bSuccessDefault == false)
-                    {
-                        bSuccess = false;
-                    }
                 }
             }
 
