@@ -386,7 +386,7 @@ namespace odp.net.config
                 Dictionary<string, string> attribs = GetProviderAttributes(aspnetFeatures, ref aspnetVersion, providerpath, bForce);
                 if (newAddElement != null)
                 {
-                    string sVTypeAttr = attribs["type"];
+                    string sVTypeAttr = attribs.ContainsKey("type") ? attribs["type"] : null;
                     if (!String.IsNullOrEmpty(sVTypeAttr))
                     {
                         if (!bForce && (ODPUtil.CompareNewVersionWithExistingVersion(ODPUtil.ExtractVersionFromFullName(newAddElement.GetAttribute("type")),aspnetVersion.ToString()) == VersionCompare.Lesser) )
