@@ -1124,7 +1124,7 @@ namespace odp.net.config
                 if ((strUnset != null) && (strUnset.Length > 0))
                 {
                     GetAttributesListForUnSet(strUnset, ref providerVersion, dictOfSubsectionsForUnset);
-                    bModified = RemoveAttributesFromODPMSection(docData, providerVersion, dictOfSubsectionsForUnset);
+                    bModified = bModified | RemoveAttributesFromODPMSection(docData, providerVersion, dictOfSubsectionsForUnset);
                 }
             }
 
