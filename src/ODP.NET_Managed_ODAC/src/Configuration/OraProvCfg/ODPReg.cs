@@ -120,6 +120,9 @@ namespace ODPReg
         private const int S_FALSE = 1;
         // HRESULT_FROM_WIN32(ERROR_FILE_NOT_FOUND)
         private const int E_FILE_NOT_FOUND = unchecked((int)0x80070002);
+        // HRESULT_FROM_WIN32(ERROR_SHARING_VIOLATION)
+        private const int E_SHARING_VIOLATION = unchecked((int)0x80070020);
+        private const int IASSEMBLYCACHE_UNINSTALL_DISPOSITION_ALREADY_UNINSTALLED = 3;
 
         // Installs an assembly file into the GAC; returns the HRESULT
         internal static int RegFile(string path)
@@ -143,8 +146,10 @@ namespace ODPReg
             if (hr == 0)
                 hr = cache.UninstallAssembly(0, value, IntPtr.Zero, out disposition);
 
-            // S_FALSE: the GAC holds no such assembly
-            return hr == S_FALSE ? E_FILE_NOT_FOUND : hr;
+            // S_FALSE: nothing removed, either as the GAC holds no such assembly or as it is still in use or referenced
+            if (hr == S_FALSE)
+                hr = disposition == IASSEMBLYCACHE_UNINSTALL_DISPOSITION_ALREADY_UNINSTALLED ? E_FILE_NOT_FOUND : E_SHARING_VIOLATION;
+            return hr;
         }
     }
 }
