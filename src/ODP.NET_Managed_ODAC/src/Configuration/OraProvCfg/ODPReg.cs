@@ -59,6 +59,7 @@ namespace ODPReg
         internal const int CANOF_PARSE_DISPLAY_NAME = 0x1;
         internal const int ASM_CACHE_GAC = 0x2;
         internal const int IASSEMBLYCACHE_INSTALL_FLAG_FORCE_REFRESH = 0x2;
+        internal const int IASSEMBLYCACHE_UNINSTALL_DISPOSITION_ALREADY_UNINSTALLED = 0x3;
 
         [DllImport("fusion.dll")]
         internal static extern int CreateAssemblyCache(out IAssemblyCache ppAsmCache, int dwReserved);
@@ -122,7 +123,6 @@ namespace ODPReg
         private const int E_FILE_NOT_FOUND = unchecked((int)0x80070002);
         // HRESULT_FROM_WIN32(ERROR_SHARING_VIOLATION)
         private const int E_SHARING_VIOLATION = unchecked((int)0x80070020);
-        private const int IASSEMBLYCACHE_UNINSTALL_DISPOSITION_ALREADY_UNINSTALLED = 3;
 
         // Installs an assembly file into the GAC; returns the HRESULT
         internal static int RegFile(string path)
@@ -148,7 +148,7 @@ namespace ODPReg
 
             // S_FALSE: nothing removed, either as the GAC holds no such assembly or as it is still in use or referenced
             if (hr == S_FALSE)
-                hr = disposition == IASSEMBLYCACHE_UNINSTALL_DISPOSITION_ALREADY_UNINSTALLED ? E_FILE_NOT_FOUND : E_SHARING_VIOLATION;
+                hr = disposition == Fusion.IASSEMBLYCACHE_UNINSTALL_DISPOSITION_ALREADY_UNINSTALLED ? E_FILE_NOT_FOUND : E_SHARING_VIOLATION;
             return hr;
         }
     }
