@@ -74,7 +74,7 @@ namespace odp.net.config
                     {
                         throw new Exception("Repeated feature");
                     }
-                    else if ((existing & newone) != (OraAspNetFeatures)0x00)
+                    else if ((existing & newone) != OraAspNetFeatures.None)
                     {
                         throw new Exception("Repeated feature");
                     }
@@ -92,17 +92,17 @@ namespace odp.net.config
             string name = "";
             name += "Oracle.Web, " + "Version=" + version.ToString() + ", Culture=neutral" + ", PublicKeyToken=89b483f429c47342";
 
-            if ((feature & OraAspNetFeatures.membership) != (OraAspNetFeatures)0x00)
+            if ((feature & OraAspNetFeatures.membership) != OraAspNetFeatures.None)
                 assembly_full_name = "Oracle.Web.Security.OracleMembershipProvider, " + name;
-            else if ((feature & OraAspNetFeatures.profile) != (OraAspNetFeatures)0x00)
+            else if ((feature & OraAspNetFeatures.profile) != OraAspNetFeatures.None)
                 assembly_full_name = "Oracle.Web.Profile.OracleProfileProvider, " + name;
-            else if ((feature & OraAspNetFeatures.roleManager) != (OraAspNetFeatures)0x00)
+            else if ((feature & OraAspNetFeatures.roleManager) != OraAspNetFeatures.None)
                 assembly_full_name = "Oracle.Web.Security.OracleRoleProvider, " + name;
-            else if ((feature & OraAspNetFeatures.personalization) != (OraAspNetFeatures)0x00)
+            else if ((feature & OraAspNetFeatures.personalization) != OraAspNetFeatures.None)
                 assembly_full_name = "Oracle.Web.Personalization.OraclePersonalizationProvider, " + name;
-            else if ((feature & OraAspNetFeatures.siteMap) != (OraAspNetFeatures)0x00)
+            else if ((feature & OraAspNetFeatures.siteMap) != OraAspNetFeatures.None)
                 assembly_full_name = "Oracle.Web.SiteMap.OracleSiteMapProvider, " + name;
-            else if ((feature & OraAspNetFeatures.healthMonitoring) != (OraAspNetFeatures)0x00)
+            else if ((feature & OraAspNetFeatures.healthMonitoring) != OraAspNetFeatures.None)
                 assembly_full_name = "Oracle.Web.Management.OracleWebEventProvider, " + name;
 
             return assembly_full_name;
@@ -111,17 +111,17 @@ namespace odp.net.config
         internal static string GetProviderName(OraAspNetFeatures feature)
         {
             string name = string.Empty;
-            if ((feature & OraAspNetFeatures.membership) != (OraAspNetFeatures)0x00)
+            if ((feature & OraAspNetFeatures.membership) != OraAspNetFeatures.None)
                 name = "OracleMembershipProvider";
-            else if ((feature & OraAspNetFeatures.profile) != (OraAspNetFeatures)0x00)
+            else if ((feature & OraAspNetFeatures.profile) != OraAspNetFeatures.None)
                 name = "OracleProfileProvider";
-            else if ((feature & OraAspNetFeatures.roleManager) != (OraAspNetFeatures)0x00)
+            else if ((feature & OraAspNetFeatures.roleManager) != OraAspNetFeatures.None)
                 name = "OracleRoleProvider";
-            else if ((feature & OraAspNetFeatures.personalization) != (OraAspNetFeatures)0x00)
+            else if ((feature & OraAspNetFeatures.personalization) != OraAspNetFeatures.None)
                 name = "OraclePersonalizationProvider";
-            else if ((feature & OraAspNetFeatures.siteMap) != (OraAspNetFeatures)0x00)
+            else if ((feature & OraAspNetFeatures.siteMap) != OraAspNetFeatures.None)
                 name = "OracleSiteMapProvider";
-            else if ((feature & OraAspNetFeatures.healthMonitoring) != (OraAspNetFeatures)0x00)
+            else if ((feature & OraAspNetFeatures.healthMonitoring) != OraAspNetFeatures.None)
                 name = "OracleWebEventProvider";
             return name;
         }
@@ -155,7 +155,7 @@ namespace odp.net.config
                 attributes.Add("type", strongname);
             attributes.Add("connectionStringName", aspnetConnectionStringName);
             providerTypeName = string.Empty;
-            if ((feature & OraAspNetFeatures.membership) != (OraAspNetFeatures)0x00)
+            if ((feature & OraAspNetFeatures.membership) != OraAspNetFeatures.None)
             {
                 if (assembly != null)
                     providerTypeName = "Oracle.Web.Security.OracleMembershipProvider";
@@ -171,25 +171,25 @@ namespace odp.net.config
                 attributes.Add("passwordAttemptWindow", "10");
                 attributes.Add("passwordStrengthRegularExpression", "");
             }
-            else if ((feature & OraAspNetFeatures.profile) != (OraAspNetFeatures)0x00)
+            else if ((feature & OraAspNetFeatures.profile) != OraAspNetFeatures.None)
             {
                 if (assembly != null)
                     providerTypeName = "Oracle.Web.Profile.OracleProfileProvider";
                 attributes.Add("applicationName", "");
             }
-            else if ((feature & OraAspNetFeatures.roleManager) != (OraAspNetFeatures)0x00)
+            else if ((feature & OraAspNetFeatures.roleManager) != OraAspNetFeatures.None)
             {
                 if (assembly != null)
                     providerTypeName = "Oracle.Web.Security.OracleRoleProvider";
                 attributes.Add("applicationName", "");
             }
-            else if ((feature & OraAspNetFeatures.personalization) != (OraAspNetFeatures)0x00)
+            else if ((feature & OraAspNetFeatures.personalization) != OraAspNetFeatures.None)
             {
                 if (assembly != null)
                     providerTypeName = "Oracle.Web.Personalization.OraclePersonalizationProvider";
                 attributes.Add("applicationName", "");
             }
-            else if ((feature & OraAspNetFeatures.siteMap) != (OraAspNetFeatures)0x00)
+            else if ((feature & OraAspNetFeatures.siteMap) != OraAspNetFeatures.None)
             {
                 if (assembly != null)
                     providerTypeName = "Oracle.Web.SiteMap.OracleSiteMapProvider";
@@ -197,7 +197,7 @@ namespace odp.net.config
                 attributes.Add("securityTrimmingEnabled", "true");
             }
 
-            else if ((feature & OraAspNetFeatures.healthMonitoring) != (OraAspNetFeatures)0x00)
+            else if ((feature & OraAspNetFeatures.healthMonitoring) != OraAspNetFeatures.None)
             {
                 if (assembly != null)
                     providerTypeName = "Oracle.Web.Management.OracleWebEventProvider";
