@@ -612,7 +612,6 @@ namespace odp.net.config
                     }
                     string strexpath = string.Format("add[@name=\"{0}\"]", aspnetConnectionStringName);
                     XmlNode sessStateNode = docData.DocumentElement;
-                    string connStrXPath = "/*[local-name() = 'connectionStrings']/" + strexpath;
                     XmlElement conStringsElement = (XmlElement)sessStateNode.SelectSingleNode("//*[local-name() = 'connectionStrings']/" + strexpath);
 
                     if (install)

@@ -425,8 +425,6 @@ namespace odp.net.config
                     docData.Load(xtrReader);
                     xtrReader.Close();
 
-                    string strXPath = string.Empty;
-
                     XmlNamespaceManager nsmgr =
                         new XmlNamespaceManager(docData.NameTable);
                     nsmgr.AddNamespace("ns", "urn:schemas-microsoft-com:asm.v1");
@@ -1095,10 +1093,6 @@ namespace odp.net.config
                 string strSet = (string)m_paramList[SET];
                 string strUnset = (string)m_paramList[UNSET];
 
-                string strHashMapKey = string.Empty;
-                string strHashMapKey1 = string.Empty;
-                string strHashMapKeyMap = string.Empty;
-
                 Dictionary<string, Dictionary<string, string>> dictOfSubsectionsForSet = null;
 
                 Dictionary<string, List<string>> dictOfSubsectionsForUnset = null;
@@ -1133,9 +1127,6 @@ namespace odp.net.config
 
         static private void GetAttributesListForUnSet(string parameters, ref string productVersion, Dictionary<string, List<string>> dictOfSubsectionsForUnset)
         {
-            string strProdVersion = string.Empty;
-            string strSubsection = string.Empty;
-
             int iStart = parameters.IndexOf('\\');
             int iStop = -1;
             if (iStart == -1)
@@ -1167,8 +1158,6 @@ namespace odp.net.config
 
                     return;
                 }
-
-                strSubsection = parameters.Substring(iStart, iStop - iStart);
             }
 
             string[] arrSubsection = parameters.Split(new char[] { '#' });
@@ -1209,9 +1198,6 @@ namespace odp.net.config
 
         static private void GetAttributesListForSet(string parameters, ref string productVersion, Dictionary<string, Dictionary<string, string>> dictOfSubscectionsForSet)
         {
-            string strProdVersion = string.Empty;
-            string strSubsection = string.Empty;
-
             int iStart = parameters.IndexOf('\\');
             int iStop = -1;
             if (iStart == -1)
@@ -1243,8 +1229,6 @@ namespace odp.net.config
 
                     return;
                 }
-
-                strSubsection = parameters.Substring(iStart, iStop - iStart);
             }
 
             string[] arrSubsection = parameters.Split(new char[] { '#' });
