@@ -1196,7 +1196,7 @@ namespace odp.net.config
             }
         }
 
-        static private void GetAttributesListForSet(string parameters, ref string productVersion, Dictionary<string, Dictionary<string, string>> dictOfSubscectionsForSet)
+        static private void GetAttributesListForSet(string parameters, ref string productVersion, Dictionary<string, Dictionary<string, string>> dictOfSubsectionsForSet)
         {
             int iStart = parameters.IndexOf('\\');
             int iStop = -1;
@@ -1258,10 +1258,10 @@ namespace odp.net.config
                         potentialVersion = key.Split(new char[] { '\\' })[1].Trim();
                     }
 
-                    if (!dictOfSubscectionsForSet.ContainsKey(potentialSubSection))
-                        dictOfSubscectionsForSet.Add(potentialSubSection, new Dictionary<string, string>());
+                    if (!dictOfSubsectionsForSet.ContainsKey(potentialSubSection))
+                        dictOfSubsectionsForSet.Add(potentialSubSection, new Dictionary<string, string>());
 
-                    dictOfSubscectionsForSet[potentialSubSection][potentialVersion] = value;
+                    dictOfSubsectionsForSet[potentialSubSection][potentialVersion] = value;
                 }
             }
             catch (Exception)
@@ -1338,9 +1338,9 @@ namespace odp.net.config
             }
         }
 
-        static private void AddOrResetODPMSettingElement(XmlDocument docData, Dictionary<string, Dictionary<string, string>> dictOfSubscectionsForSet, XmlNode odpmVersionNode, ref bool bModified)
+        static private void AddOrResetODPMSettingElement(XmlDocument docData, Dictionary<string, Dictionary<string, string>> dictOfSubsectionsForSet, XmlNode odpmVersionNode, ref bool bModified)
         {
-            foreach (KeyValuePair<string, Dictionary<string, string>> kvpIter in dictOfSubscectionsForSet)
+            foreach (KeyValuePair<string, Dictionary<string, string>> kvpIter in dictOfSubsectionsForSet)
             {
                 XmlNode odpmSubsectionNode = odpmVersionNode.SelectSingleNode("*[local-name() = '" + kvpIter.Key + "']");
                 if (odpmSubsectionNode == null)
@@ -1444,7 +1444,7 @@ namespace odp.net.config
             return true;
         }
 
-        static private bool AddAttributesToODPMSection(XmlDocument docData, string providerVersion, Dictionary<string, Dictionary<string, string>> dictOfSubscectionsForSet)
+        static private bool AddAttributesToODPMSection(XmlDocument docData, string providerVersion, Dictionary<string, Dictionary<string, string>> dictOfSubsectionsForSet)
         {
             bool bModified = false;
             XmlNode odpmVersionSectionNode = null;
@@ -1487,7 +1487,7 @@ namespace odp.net.config
                 bModified = true;
             }
 
-            AddOrResetODPMSettingElement(docData, dictOfSubscectionsForSet, odpmVersionSectionNode, ref bModified);
+            AddOrResetODPMSettingElement(docData, dictOfSubsectionsForSet, odpmVersionSectionNode, ref bModified);
 
             if (m_bVerbose)
             {
@@ -1641,14 +1641,14 @@ namespace odp.net.config
                                     ref highestInstalledVersion, out strFactoryFullName, out strFullSectionNameHandler,
                                     out strFullSectionNameHandlerCustom);
                                 
-                                string ODP_THICK_CLIENT_SECTION_CUSTOMA_THIN = null;
+                                string odpClientDefault = null;
                                 if (!string.IsNullOrEmpty(highestInstalledVersion))
                                 {
                                     string[] versionParts = highestInstalledVersion.Split(new char[] { '.' });
                                     if ((Int32.Parse(versionParts[1]) == 121 && Int32.Parse(versionParts[2]) >= 2)
                                             || Int32.Parse(versionParts[1]) >= 122)
                                     {
-                                        ODP_THICK_CLIENT_SECTION_CUSTOMA_THIN = ODP_THICK_CLIENT_SECTION_CUSTOM;
+                                        odpClientDefault = ODP_THICK_CLIENT_SECTION_CUSTOM;
                                     }
                                 }
                                 // CreateDataProviderConfigEntries will detect what needs adding
@@ -1658,7 +1658,7 @@ namespace odp.net.config
                                     bProviderFactoryModified = bProviderFactoryModified | CreateDataProviderConfigEntries(machineConfig, strFullSectionNameHandler, strFactoryFullName,
                                         odpClient,
                                         odpClientInvariant,
-                                        strFullSectionNameHandlerCustom,ODP_THICK_CLIENT_SECTION_CUSTOMA_THIN,
+                                        strFullSectionNameHandlerCustom,odpClientDefault,
                                         bConfigureOnlyProviderFactory,
                                         bConfigureOnlyConfigSectionEntries,
                                         bExistODPConfigSection,
@@ -1819,14 +1819,14 @@ namespace odp.net.config
                                 ref bExistODPConfigSectionDefault,
                                 ref bExistODPDBProviderFactorySection);
                             
-                            string ODP_THICK_CLIENT_SECTION_CUSTOMA_THIN = null;
+                            string odpClientDefault = null;
                             if (!string.IsNullOrEmpty(productVersion))
                             {
                                 string[] versionParts = productVersion.Split(new char[] { '.' });
                                 if ((Int32.Parse(versionParts[1]) == 121 && Int32.Parse(versionParts[2]) >= 2) 
                                         || Int32.Parse(versionParts[1]) >= 122)
                                 {
-                                    ODP_THICK_CLIENT_SECTION_CUSTOMA_THIN = ODP_THICK_CLIENT_SECTION_CUSTOM;
+                                    odpClientDefault = ODP_THICK_CLIENT_SECTION_CUSTOM;
                                 }
                             } 
 
@@ -1834,7 +1834,7 @@ namespace odp.net.config
                             // CreateDataProviderConfigEntries will detect what needs adding
                             bProviderFactoryModified = bProviderFactoryModified | CreateDataProviderConfigEntries(machineConfig,
                                         strFullSectionNameHandler, strFactoryFullName,
-                                        odpClient, odpClientInvariant, strFullSectionNameHandlerCustom,ODP_THICK_CLIENT_SECTION_CUSTOMA_THIN,
+                                        odpClient, odpClientInvariant, strFullSectionNameHandlerCustom,odpClientDefault,
                                         bConfigureOnlyProviderFactory,
                                         bConfigureOnlyConfigSectionEntries,
                                         bExistODPConfigSection,
@@ -2178,7 +2178,7 @@ namespace odp.net.config
 
             string strFrameworkVersion = m_paramList[FRAMEWORK_VERSION].ToString();
 
-            int installer = Int32.Parse(productVersion.Substring(0,1));
+            int majorVersion = Int32.Parse(productVersion.Substring(0,1));
 
             if (isODPManaged)
             {
@@ -2191,7 +2191,7 @@ namespace odp.net.config
             {
                 // The System.Data handler version follows the major version of the provider
                 sectionFullName = "System.Data.Common.DbProviderConfigurationHandler, System.Data, Version="
-                    + installer.ToString()
+                    + majorVersion.ToString()
                     + ".0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089";
 
                 sectionFullNameDefault = "OracleInternal.Common.CustomSectionHandler, "
@@ -3263,9 +3263,9 @@ namespace odp.net.config
             return bRemoved;
         }
 
-        static private bool RemoveODTConfigEntries(XmlDocument docData, string odtClientInvariant, string aseemblyName)
+        static private bool RemoveODTConfigEntries(XmlDocument docData, string odtClientInvariant, string assemblyName)
         {
-            return RemoveProviderFactoryEntries(docData, odtClientInvariant, aseemblyName);
+            return RemoveProviderFactoryEntries(docData, odtClientInvariant, assemblyName);
         }
 
         static private bool RemoveProviderFactoryEntries(XmlDocument docData, string clientInvariant, string assemblyName)
