@@ -298,11 +298,11 @@ namespace odp.net.config
             GroupedProvidersnode.AppendChild(oracleGroupedProv);
             if (Verbose)
             {
-                Console.WriteLine("INFO: Following entries added in GroupedProviders.xml file.\r\n" + oracleGroupedProv.InnerXml.ToString() + "\r");
+                Console.WriteLine("INFO: Following entries added in GroupedProviders.xml file.\r\n" + oracleGroupedProv.InnerXml + "\r");
             }
             if (LogEnabled)
             {
-                Logger.Log("INFO: Following entries added in GroupedProviders.xml file.\r\n" + oracleGroupedProv.InnerXml.ToString() + "\r\n");
+                Logger.Log("INFO: Following entries added in GroupedProviders.xml file.\r\n" + oracleGroupedProv.InnerXml + "\r\n");
             }
         }
 
@@ -442,7 +442,7 @@ namespace odp.net.config
                         foreach (XmlNode tempNode in webProvidersNodeCollection)
                         {
                             newAddElement = (XmlElement)tempNode;
-                            if (System.Text.RegularExpressions.Regex.IsMatch(newAddElement.Attributes["type"].Value.ToString(), strOraWebVersionRegEx))
+                            if (System.Text.RegularExpressions.Regex.IsMatch(newAddElement.Attributes["type"].Value, strOraWebVersionRegEx))
                             {
                                 providersNode.RemoveChild(newAddElement);
 

@@ -1305,7 +1305,7 @@ namespace odp.net.config
                         foreach (XmlNode iter in odpmSettingNodes)
                         {
                             if (iter.NodeType != XmlNodeType.Comment
-                                && iter.Attributes["name"].Value.ToString().Equals(keyIter))
+                                && iter.Attributes["name"].Value.Equals(keyIter))
                             {
                                 odpmSettingNode = iter;
                                 break;
@@ -1361,7 +1361,7 @@ namespace odp.net.config
                     foreach (XmlNode iter in odpmSettingNodes)
                     {
                         if (iter.NodeType != XmlNodeType.Comment
-                            && iter.Attributes["name"].Value.ToString().Equals(keyVal.Key))
+                            && iter.Attributes["name"].Value.Equals(keyVal.Key))
                         {
                             odpmSettingNode = iter;
                             break;
@@ -1422,7 +1422,7 @@ namespace odp.net.config
             XmlNode odpmVersionSectionNode = null;
             foreach (XmlNode iter in odpmVersionSectionNodes)
             {
-                if (iter.Attributes["number"].Value.ToString().Equals(providerVersion))
+                if (iter.Attributes["number"].Value.Equals(providerVersion))
                 {
                     odpmVersionSectionNode = iter;
                     break;
@@ -1470,7 +1470,7 @@ namespace odp.net.config
 
             foreach (XmlNode iter in odpmSectionNode.SelectNodes("*[local-name() = 'version']"))
             {
-                if (iter.Attributes["number"].Value.ToString().Equals(providerVersion))
+                if (iter.Attributes["number"].Value.Equals(providerVersion))
                 {
                     odpmVersionSectionNode = iter;
                     break;
@@ -3056,7 +3056,7 @@ namespace odp.net.config
                     XmlNodeList odpmVersionSectionNodes = docData.SelectNodes("/configuration/" + ODP_MANAGED_CLIENT_SECTION + "/version");
                     foreach (XmlNode iter in odpmVersionSectionNodes)
                     {
-                        if (iter.Attributes["number"].Value.ToString().Equals(productVersion))
+                        if (iter.Attributes["number"].Value.Equals(productVersion))
                         {
                             odpmVersionSectionNode = iter;
                             break;
@@ -3147,8 +3147,8 @@ namespace odp.net.config
 
                 foreach (object data in sectionList)
                 {
-                    elConfigSection = (XmlElement)(XmlNode)data;
-                    if (Regex.IsMatch(elConfigSection.Attributes["type"].Value.ToString(),
+                    elConfigSection = (XmlElement)data;
+                    if (Regex.IsMatch(elConfigSection.Attributes["type"].Value,
                             strExp))
                     {
                         // '<' and '>' in configSection (sectionGroup name=oracle.dataaccess.client)
