@@ -112,6 +112,11 @@ namespace OraProvCfg.Tests
                 Assert.Contains("Oracle.DataAccess, Version=4.121.2.0,", custom.GetAttribute("type"));
                 Assert.NotNull(doc.SelectSingleNode("//configSections/section[@name='oracle.dataaccess.client']"));
 
+                // a version that was never configured leaves the file as it was
+                text = File.ReadAllText(config);
+                box.Run(unconfig, "/productversion:4.112.3.0");
+                Assert.Equal(text, File.ReadAllText(config));
+
                 // a name alone removes every version; then nothing is left to fall back to
                 box.Run("/action:ungac", "/providerpath:Oracle.DataAccess");
                 Assert.Empty(List(box, "Oracle.DataAccess"));

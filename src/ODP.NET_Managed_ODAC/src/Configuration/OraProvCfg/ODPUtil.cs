@@ -3346,9 +3346,14 @@ namespace odp.net.config
             if (!bConfigureOnlyProviderFactory)
             {
                 bSuccess = RemoveConfigSectionEntries(docData, odpClient);
+                bExistODPConfigSection = bSuccess;
                 if (odpClientInvariant == "Oracle.DataAccess.Client")
                 {
                     bSuccessDefault = RemoveConfigSectionEntries(docData, odpClientDefault);
+                    if (bSuccessDefault == false)
+                    {
+                        bSuccess = false;
+                    }
                 }
             }
 
@@ -3357,7 +3362,6 @@ namespace odp.net.config
                 bSuccessInner = RemoveProviderFactoryEntries(docData, odpClientInvariant, assemblyName);
             }
             
-            bExistODPConfigSection = bSuccess;
             bExistODPConfigSectionDefault = bSuccessDefault;
             bExistODPDBProviderFactorySection = bSuccessInner;
 
